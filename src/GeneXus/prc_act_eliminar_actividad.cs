@@ -181,6 +181,12 @@ namespace GeneXus.Programs {
 			 }
 		}
 
+		public GeneXus.Data.NTier.ADO.CursorDef[] getCursors( )
+		{
+			cursorDefinitions();
+			return def;
+		}
+
 		public void getResults( int cursor ,
 								IFieldGetter rslt ,
 								Object[] buf )
