@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using GeneXus.Application;
 using GeneXus.Data.NTier;
 using GeneXus.Programs;
@@ -51,4 +52,15 @@ public class prc_act_eliminar_actividadTests
 		context.CloseConnections();
 	}
 
+	[Fact]
+	public void ExecuteSubmitMarksTheActivityDeletedInTheBackground( )
+	{
+		string path = NewDatabase();
+		GxContext context = new GxContext();
+		DataStoreUtil.LoadDataStores(context);
+
+		new prc_act_eliminar_actividad(context).executeSubmit(1, 10, 3);
+		for (int i = 0; i < 100 && States(path) != "AAE"; i++) Thread.Sleep(100);
+		Assert.Equal("AAE", States(path));
+	}
 }
