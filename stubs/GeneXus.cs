@@ -191,7 +191,7 @@ namespace GeneXus.Data.NTier {
 		CursorDef[] cursors;
 		SqliteDataReader[] readers;
 		int[] status;
-		CursorDef def;
+		int current;
 		SqliteCommand command;
 
 		public DataStoreProvider( IGxContext context, IDataStoreHelper helper, Object[][] buffers )
@@ -207,10 +207,10 @@ namespace GeneXus.Data.NTier {
 		// SQLite takes the statement as generated, but for SQL Server's table hint; status 101: no more rows.
 		public void execute( int cursor, Object[] parms )
 		{
-			def = cursors[cursor];
-			command = dataStore.NewCommand(def.Stmt.Replace(" WITH (UPDLOCK)", ""));
+			current = cursor;
+			command = dataStore.NewCommand(cursors[cursor].Stmt.Replace(" WITH (UPDLOCK)", ""));
 			helper.setParameters(cursor, this, parms);
-			if ( def.IsSelect )
+			if ( cursors[cursor].IsSelect )
 			{
 				readers[cursor] = command.ExecuteReader();
 				status[cursor] = readers[cursor].Read() ? 0 : 101;
@@ -230,12 +230,12 @@ namespace GeneXus.Data.NTier {
 			readers[cursor] = null;
 		}
 
-		SqliteDataReader Row => readers[Array.IndexOf(cursors, def)];
+		SqliteDataReader Row => readers[current];
 		public long getLong( int id ) => Row.IsDBNull(id - 1) ? 0 : Row.GetInt64(id - 1);
 		public string getVarchar( int id ) => Row.IsDBNull(id - 1) ? "" : Row.GetString(id - 1);
 		public bool wasNull( int id ) => Row.IsDBNull(id - 1);
 
-		public void SetParameter( int id, Object value ) => command.Parameters.AddWithValue((string)((Object[])def.Parms[id - 1])[0], value);
+		public void SetParameter( int id, Object value ) => command.Parameters.AddWithValue((string)((Object[])cursors[current].Parms[id - 1])[0], value);
 		public void setNull( int id, SqlDbType type ) => SetParameter(id, DBNull.Value);
 	}
 }
