@@ -109,7 +109,6 @@ namespace GeneXus.Programs {
 
 		public override void initialize( )
 		{
-			scmdbuf = "";
 			P00382_A130TARE_ACT_ID = new long[1] ;
 			P00382_A122TARE_ID = new long[1] ;
 			P00382_A71TABL_ID = new long[1] ;
@@ -139,7 +138,6 @@ namespace GeneXus.Programs {
 		private long A130TARE_ACT_ID ;
 		private long A122TARE_ID ;
 		private long A71TABL_ID ;
-		private string scmdbuf ;
 		private GeneXus.Data.IGxDataStore dsAFPrivado ;
 		private GeneXus.Data.IGxDataStore dsDefault ;
 		private string A133TARE_ACT_EST_REG ;
