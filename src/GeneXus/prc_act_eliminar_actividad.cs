@@ -62,7 +62,7 @@ namespace GeneXus.Programs {
 			catch (Exception e)
 			{
 				GeneXus.Utils.GXUtil.SaveToEventLog("Design", e);
-				throw e;
+				throw;
 			}
 		}
 
