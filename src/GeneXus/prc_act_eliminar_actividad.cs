@@ -86,7 +86,7 @@ namespace GeneXus.Programs {
 				pr_default.execute(1, new Object[] {n133TARE_ACT_EST_REG, A133TARE_ACT_EST_REG, A71TABL_ID, A122TARE_ID, A130TARE_ACT_ID});
 				pr_default.close(1);
 				dsDefault.SmartCacheProvider.SetUpdated("TMTAREAS30");
-				if (true) break;
+				break;
 			}
 			pr_default.close(0);
 			cleanup();
